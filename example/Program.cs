@@ -21,7 +21,6 @@ foreach (string arg in args)
 {
     string[] pair = arg.Split('=', 2);
     string value = pair.Length > 1 ? pair[1] : "";
-    string[] prefab = value.Split(':', 2);
 
     switch (pair[0])
     {
@@ -32,6 +31,7 @@ foreach (string arg in args)
             kills[value] = kills.GetValueOrDefault(value) + 1f;
             break;
         case "prefab":
+            string[] prefab = value.Split(':', 2);
             Character character = new GameObject(prefab[0]).AddComponent<Character>();
             character.m_name = prefab[0];
             character.m_defeatSetGlobalKey = prefab.Length > 1 ? prefab[1] : "";
