@@ -72,10 +72,10 @@ internal static class BossProgress
                 continue;
             }
 
-            foreach (Dictionary<string, float> deaths in stats.m_enemyStats)
+            foreach (Dictionary<string, float> kills in stats.m_enemyStats)
             {
                 // Counts are stored as floats, so a kill shows as a count above zero.
-                if (deaths != null && deaths.TryGetValue(enemyName, out float count) && count > 0f)
+                if (kills != null && kills.TryGetValue(enemyName, out float count) && count > 0f)
                 {
                     return true;
                 }
