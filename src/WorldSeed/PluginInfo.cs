@@ -1,7 +1,7 @@
 namespace WorldSeed;
 
 /// <summary>
-/// Repeats ModVersion in WorldSeedPlugin; both must change together.
+/// The plug-in's version, which WorldSeedPlugin.ModVersion takes.
 /// </summary>
 internal static class PluginInfo
 {

@@ -18,7 +18,7 @@ public class WorldSeedPlugin : BaseUnityPlugin
 {
     public const string ModGuid = "com.prirotra.worldseed";
     public const string ModName = "WorldSeed";
-    public const string ModVersion = "1.0.0";
+    public const string ModVersion = PluginInfo.Version;
 
     private Harmony _harmony;
 
